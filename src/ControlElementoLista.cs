@@ -46,6 +46,11 @@ public class ControlElementoLista: MonoBehaviour
         ActualizarFavorito();
 
     }
+
+    public void OnClickCancion()
+    {
+        _controlador.ElegirCancion(_infocancion);
+    }
     /// <summary>
     /// The button colour decides the new state, not Favorita. Grey flips it to a favourite.
     /// </summary>

@@ -59,6 +59,11 @@ public class controladorCancion : MonoBehaviour {
 
 	void Start () 
     {
+        WrapperStatico._controlCancion = this;
+        WrapperStatico._controlPausa = _controlPausa;
+        WrapperStatico._controlInicio = _controlInicio;
+        WrapperStatico._gestorNotas = _gestorNotas;
+        WrapperStatico._controlUI = _controlUI;
         datos = GameObject.Find("datos").GetComponent<StaticDatosCancion>();
         permitirSlides = datos.m_permitirSlides;
         velocidadNotas = datos.m_velocidadNotas;
