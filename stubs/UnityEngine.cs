@@ -17,7 +17,8 @@ namespace UnityEngine
     {
         public const float FrameTime = 1f / 60;
         public static TextWriter Output = Console.Out;
-        public static float time;
+        static int frames;
+        public static float time => frames * FrameTime;
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static HashSet<KeyCode> released = new HashSet<KeyCode>();
         static HashSet<KeyCode> toRelease = new HashSet<KeyCode>();
@@ -33,7 +34,7 @@ namespace UnityEngine
         {
             objects.Clear(); builders.Clear(); started.Clear(); toDestroy.Clear(); touching.Clear(); seen.Clear();
             released.Clear(); toRelease.Clear();
-            time = 0;
+            frames = 0;
             sceneToLoad = null;
         }
 
@@ -74,7 +75,7 @@ namespace UnityEngine
 
         public static void Frame()
         {
-            time += FrameTime;
+            frames++;
             released = toRelease;
             toRelease = new HashSet<KeyCode>();
 
@@ -110,7 +111,7 @@ namespace UnityEngine
         {
             foreach (GameObject o in objects.ToList())
             {
-                Show(o, o.name, o.activeInHierarchy ? "se muestra" : "se oculta", o.activeInHierarchy);
+                Show(o, o.Label, o.activeInHierarchy ? "se muestra" : "se oculta", o.activeInHierarchy);
                 if (o.activeInHierarchy)
                     foreach (Component c in o.components) Show(c, o.name, c.Look(), true);
             }
@@ -132,7 +133,7 @@ namespace UnityEngine
 
         internal static void Destroy(GameObject o)
         {
-            if (!o.destroyed) Log(o.name, "destruido");
+            if (!o.destroyed) Log(o.Label, "destruido");
             toDestroy.Add(o);
         }
 
@@ -228,6 +229,7 @@ namespace UnityEngine
             Engine.objects.Add(this);
         }
 
+        internal string Label => tag == "Untagged" ? name : $"{name} [{tag}]";
         public bool activeSelf => active;
         public bool activeInHierarchy => active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
