@@ -43,7 +43,7 @@ namespace UnityEngine
         /// Drops the scene's objects, but those kept by DontDestroyOnLoad, and builds the named one.
         public static void LoadScene(string name)
         {
-            objects.RemoveAll(o => !Kept(o));
+            foreach (GameObject o in objects.Where(o => !Kept(o)).ToList()) Remove(o);
             building = true;
             builders[name]();
             Render();
@@ -128,12 +128,14 @@ namespace UnityEngine
         {
             o.destroyed = true;
             objects.Remove(o);
+            seen.Remove(o);
+            foreach (Component c in o.components) { seen.Remove(c); started.Remove(c); }
             foreach (Transform child in o.transform.children) Remove(child.gameObject);
         }
 
         internal static void Destroy(GameObject o)
         {
-            if (!o.destroyed) Log(o.Label, "destruido");
+            if (!o.destroyed && !toDestroy.Contains(o)) Log(o.Label, "destruido");
             toDestroy.Add(o);
         }
 
