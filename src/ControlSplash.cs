@@ -69,6 +69,8 @@ public class ControlSplash : MonoBehaviour {
             datos.m_listaCanciones = null;
             datos.m_listaCancionesFichero = null;
             SceneManager.LoadSceneAsync("menu");
+            // The load takes more frames, and the merge must not run again meanwhile.
+            enabled = false;
 
         }
     }

@@ -18,7 +18,7 @@ public class ControladorUI : MonoBehaviour
     public ControlPausa _controlPausa;
     public controladorIndicador[] _indicadores;
 
-    private int puntuacion;
+    private float puntuacion;
     private float ultimaCuenta;
 
     public void Mostrar3() { MostrarCuenta("3"); }
@@ -56,7 +56,7 @@ public class ControladorUI : MonoBehaviour
             buenas += indicador.contadorBuenasTotales;
             fallidas += indicador.contadorFallidasTotales;
         }
-        _resumenFinal.text = "Puntuación " + puntuacion + ": " + perfectas + " perfectas, " + buenas + " buenas, " + fallidas + " fallidas";
+        _resumenFinal.text = "Puntuación " + puntuacion.ToString("0") + ": " + perfectas + " perfectas, " + buenas + " buenas, " + fallidas + " fallidas";
         _menuFinal.SetActive(true);
     }
 
@@ -66,10 +66,10 @@ public class ControladorUI : MonoBehaviour
 
     public void ActualizarValorBarra(float valor) { _barra.fillAmount = valor; }
 
-    public void AñadirPuntuacion(int puntos)
+    public void AñadirPuntuacion(float puntos)
     {
         puntuacion += puntos;
-        _puntuacion.text = puntuacion.ToString();
+        _puntuacion.text = puntuacion.ToString("0");
     }
 
     // Skill goes up on hits, more for a perfect, and down on a miss.

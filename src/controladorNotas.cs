@@ -56,10 +56,10 @@ public class controladorNotas : MonoBehaviour {
 
         if (!_controlPausa.Pausado && !_controlCancion.MostradoMenuFinal && _controlInicio.Iniciado)
         {
-            // A held slide adds 100 points every frame, so its total depends on frame rate.
+            // A held slide adds 100 points a second.
             if (Slide && _clickSlide)
             {
-                _controlUI.AñadirPuntuacion(100);
+                _controlUI.AñadirPuntuacion(100 * Time.deltaTime);
             }
         }
         

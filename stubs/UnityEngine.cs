@@ -28,14 +28,14 @@ namespace UnityEngine
         static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
         static readonly Dictionary<Object, string> seen = new Dictionary<Object, string>();
         static bool building;
-        internal static string sceneToLoad;
+        internal static string sceneToLoad, sceneLoading;
 
         public static void Reset()
         {
             objects.Clear(); builders.Clear(); started.Clear(); toDestroy.Clear(); touching.Clear(); seen.Clear();
             released.Clear(); toRelease.Clear();
             frames = 0;
-            sceneToLoad = null;
+            sceneToLoad = sceneLoading = null;
         }
 
         public static void RegisterScene(string name, Action builder) => builders[name] = builder;
@@ -92,7 +92,7 @@ namespace UnityEngine
             List<Component> fresh = Live<Component>().Where(c => !started.Contains(c)).ToList();
             foreach (Component c in fresh) Call(c, "Awake");
             foreach (Component c in fresh) { started.Add(c); Call(c, "Start"); }
-            foreach (Component c in Live<Component>().Where(started.Contains).ToList()) Call(c, "Update");
+            foreach (Component c in Live<Component>().Where(c => started.Contains(c) && !(c is Behaviour b && !b.enabled)).ToList()) Call(c, "Update");
             foreach (Component c in Live<Component>().ToList()) c.Tick(FrameTime);
 
             foreach (GameObject o in toDestroy.Distinct()) Remove(o);
@@ -104,6 +104,9 @@ namespace UnityEngine
                 sceneToLoad = null;
                 LoadScene(name);
             }
+            // An asynchronous load finishes at the end of the next frame.
+            sceneToLoad ??= sceneLoading;
+            sceneLoading = null;
         }
 
         /// What a frame shows: objects shown or hidden, and each component's look (a Text's text...).
@@ -260,7 +263,10 @@ namespace UnityEngine
         internal virtual string Look() => null;
     }
 
-    public class Behaviour : Component { }
+    public class Behaviour : Component
+    {
+        public bool enabled = true;
+    }
 
     public class MonoBehaviour : Behaviour { }
 
@@ -455,7 +461,7 @@ namespace UnityEngine.SceneManagement
     public static class SceneManager
     {
         public static void LoadScene(string sceneName) => Engine.sceneToLoad = sceneName;
-        public static void LoadSceneAsync(string sceneName) => Engine.sceneToLoad = sceneName;
+        public static void LoadSceneAsync(string sceneName) => Engine.sceneLoading = sceneName;
     }
 }
 

@@ -123,7 +123,7 @@ public class Juego : Prueba
     }
 
     [Fact]
-    public void UnSlideSostenidoPuntuaCadaFrameYSoloFallaSiNuncaSePulso()
+    public void UnSlideSostenidoPuntua100PorSegundoYSoloFallaSiNuncaSePulso()
     {
         Jugar(20);
         Frames(Cuenta);
@@ -135,8 +135,8 @@ public class Juego : Prueba
         Hasta(() => ui._puntuacion.text != null);
         Frames(1);
         int antes = int.Parse(ui._puntuacion.text);
-        Frames(5);
-        Assert.Equal(antes + 500, int.Parse(ui._puntuacion.text));
+        Frames(30);
+        Assert.Equal(antes + 50, int.Parse(ui._puntuacion.text));
         Assert.True(Pistas[0]._particula.isPlaying && Pistas[0]._particula.loop);
         Pistas[0].Soltado();
         Frames(1);

@@ -86,7 +86,7 @@ public abstract class Prueba : IDisposable
     {
         Incluidas(Cancion("Prueba", Wav("prueba.wav", segundos, golpes)));
         Engine.LoadScene("splash");
-        Frames(2);
+        Frames(3);
         Elementos[0].OnClickCancion();
         Frames(2);
         return Uno<controladorCancion>();
