@@ -19,7 +19,7 @@ public class ControlElementoLista: MonoBehaviour
     public void Mostrar()
     {
         // Turns on the first n star objects, so n must not exceed estrellas.Length.
-        int n = (int)_infocancion.Estrellas;
+        int n = _infocancion.Estrellas;
         if (n > 0)
         {
             for (int i = 0; i < n; i++)
@@ -29,7 +29,7 @@ public class ControlElementoLista: MonoBehaviour
         }
          
         // White marks a favourite and grey marks a non-favourite.
-        if ((bool)_infocancion.Favorita)
+        if (_infocancion.Favorita)
         {
             _btnFav.color = Color.white;
         }

@@ -41,13 +41,13 @@ public class controladorNotas : MonoBehaviour {
             gameObject.transform.position = new Vector3(transform.position.x, transform.position.y, transform.position.z - (_controlCancion.velocidadNotas * Time.deltaTime));
             // restado makes this decrement happen once per note, the first frame it is more than 3
             // units past z = 130.
-            if (((float)130) - transform.position.z > 3 & restado == false)
+            if (130 - transform.position.z > 3 & restado == false)
             {
                 _gestorNotas.RestarContadorSimultanea();
                 restado = true;
             }
             //detecta el punto en el que se puede pulsar la nota
-            if (((float)130) - transform.position.z > 28)
+            if (130 - transform.position.z > 28)
             {
                 // The note becomes pressable below z = 102 (130 - 28).
                 detectaClick = true;
@@ -96,7 +96,7 @@ public class controladorNotas : MonoBehaviour {
 
 			// A perfect needs z within 100 ± 0.7. Any other press inside the pressable zone counts
 			// as good.
-			if (transform.position.z <= 100.7f && transform.position.z >= (float)99.3f)
+			if (transform.position.z <= 100.7f && transform.position.z >= 99.3f)
 			{
 				_detector.ControlPerfectas();
 				Destroy (this.gameObject);
