@@ -39,24 +39,23 @@ public class ControlSplash : MonoBehaviour {
             // songs that exist only in the save are dropped.
             foreach (InfoCancion c in datos.m_listaCanciones)
             {
-                InfoCancion ele = c;
-               InfoCancion cel= datos.m_listaCancionesFichero.Find((InfoCancion x) => x.Nombre == ele.Nombre);
+               InfoCancion guardada= datos.m_listaCancionesFichero.Find((InfoCancion x) => x.Nombre == c.Nombre);
 
-               if (cel != null)
+               if (guardada != null)
                {
                     // A stale saved path falls back to the bundled Ruta.
-                    if (!File.Exists(cel.Ruta))
+                    if (!File.Exists(guardada.Ruta))
                     { 
-                        cel.Ruta = ele.Ruta;
+                        guardada.Ruta = c.Ruta;
                     }
                    if (actualizarFichero)
                     {
-                        cel.Incluida = ele.Incluida;
+                        guardada.Incluida = c.Incluida;
                     }
-                   datos.m_listaTotal.Add(cel);
+                   datos.m_listaTotal.Add(guardada);
                } else
                 {
-                    datos.m_listaTotal.Add(ele);
+                    datos.m_listaTotal.Add(c);
                 }
             }
 
