@@ -24,19 +24,19 @@ public class controladorCancion : MonoBehaviour {
     private float tiempoEsperadoBajos;
     private float tiempoPasadoSlideBajos;
     private float tiempoAnteriorLlamadaBajos;
-    private float tiempoAntesAnteriorLlamadaBajos;
+    private float tiempoPasadoAnteriorBajos;
     private float mediaTiempoSlidesBajos;
 
     private float tiempoEsperadoMedios;
     private float tiempoPasadoSlideMedios;
     private float tiempoAnteriorLlamadaMedios;
-    private float tiempoAntesAnteriorLlamadaMedios;
+    private float tiempoPasadoAnteriorMedios;
     private float mediaTiempoSlidesMedios;
 
     private float tiempoEsperadoAltos;
     private float tiempoPasadoSlideAltos;
     private float tiempoAnteriorLlamadaAltos;
-    private float tiempoAntesAnteriorLlamadaAltos;
+    private float tiempoPasadoAnteriorAltos;
     private float mediaTiempoSlidesAltos;
 
     public bool permitirSlides;
@@ -254,20 +254,20 @@ public class controladorCancion : MonoBehaviour {
 	/// </summary>
 	private float CalcularPromedioSlidesBajos(float tiempoPasado)
 	{
-        float resultado = (tiempoPasado + tiempoAntesAnteriorLlamadaBajos) / 2;
-		tiempoAntesAnteriorLlamadaBajos = tiempoPasado;
+        float resultado = (tiempoPasado + tiempoPasadoAnteriorBajos) / 2;
+		tiempoPasadoAnteriorBajos = tiempoPasado;
 		return resultado;
 	}
 	private float CalcularPromedioSlidesMedios(float tiempoPasado)
 	{
-		float resultado = (tiempoPasado + tiempoAntesAnteriorLlamadaMedios) / 2;
-		tiempoAntesAnteriorLlamadaMedios = tiempoPasado;
+		float resultado = (tiempoPasado + tiempoPasadoAnteriorMedios) / 2;
+		tiempoPasadoAnteriorMedios = tiempoPasado;
 		return resultado;
 	}
 	private float CalcularPromedioSlidesAltos(float tiempoPasado)
 	{
-		float resultado = (tiempoPasado + tiempoAntesAnteriorLlamadaAltos) / 2;
-		tiempoAntesAnteriorLlamadaAltos = tiempoPasado;
+		float resultado = (tiempoPasado + tiempoPasadoAnteriorAltos) / 2;
+		tiempoPasadoAnteriorAltos = tiempoPasado;
 		return resultado;
 	}
 
